@@ -1,0 +1,15 @@
+using System.Data;
+using Microsoft.ApplicationBlocks.Data;
+
+namespace nbfup.Class
+{
+    class DBLayer
+    {
+        public void AddValuesInPolicyTable()
+        {
+            string strSql = null;
+
+            int i = SqlHelper.ExecuteNonQuery(CnSettings.cnString1, CommandType.Text, strSql);
+        }
+    }
+}
