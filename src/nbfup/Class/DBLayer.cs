@@ -1,5 +1,6 @@
 using System.Data;
 using Microsoft.ApplicationBlocks.Data;
+using Policies_UpdationModule;
 
 namespace nbfup.Class
 {

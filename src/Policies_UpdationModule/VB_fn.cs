@@ -1,0 +1,6 @@
+namespace Core_class
+{
+    class VB_fn
+    {
+    }
+}

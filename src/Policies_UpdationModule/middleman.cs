@@ -1,0 +1,6 @@
+namespace Policies_UpdationModule
+{
+    class middleman
+    {
+    }
+}
