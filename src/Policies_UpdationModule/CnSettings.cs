@@ -22,6 +22,14 @@ namespace Policies_UpdationModule
         public static string captchatxt;
         public static string CurrentAgency;
 
+        // The download thread's dialogs are shown on the thread of the program's windows: under
+        // Mono, two threads that draw at once corrupt the drawing library.
+        public static DialogResult showdialog(Func<DialogResult> show)
+        {
+            Form main = Application.OpenForms[0];
+            return main.InvokeRequired ? (DialogResult)main.Invoke(show) : show();
+        }
+
         public static void frm_open(Form child, Panel host)
         {
             child.TopLevel = false;

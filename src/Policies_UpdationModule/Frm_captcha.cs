@@ -21,6 +21,11 @@ namespace Policies_UpdationModule
             pic_captcha.Image = obj_img.byteArrayToImage(CnSettings.imgebyte);
         }
 
+        public new DialogResult ShowDialog()
+        {
+            return CnSettings.showdialog(base.ShowDialog);
+        }
+
         private void btn_ok_Click(object sender, EventArgs e)
         {
             CnSettings.captchatxt = txt_captcha.Text.Trim();

@@ -16,7 +16,12 @@ namespace Policies_UpdationModule
 
         private void agencygrid_Load(object sender, EventArgs e)
         {
-            grd_agency.DataSource = CnSettings.agdt;
+            grd_agency.DataSource = CnSettings.agdt.Copy();
+        }
+
+        public new DialogResult ShowDialog()
+        {
+            return CnSettings.showdialog(base.ShowDialog);
         }
 
         private void choose_agency(object sender, EventArgs e)

@@ -592,6 +592,7 @@ namespace Policies_UpdationModule
                                     {
 
                                         UNIVERSALROW["MODE"] = "";
+                                        newrow["MODE"] = strValue;
                                   
                                         dt1.Rows.Add(newrow);
                                         UniversalCalander.Rows.Add(UNIVERSALROW);

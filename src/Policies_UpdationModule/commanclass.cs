@@ -120,7 +120,9 @@ namespace Policies_UpdationModule
                 }
                 else
                 {
-                    dgt.DataSource = table;
+                    // a copy, so that the download thread's later changes to the table don't
+                    // reach the grid while it paints
+                    dgt.DataSource = table.Copy();
                 }
             });
         }

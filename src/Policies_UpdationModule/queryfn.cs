@@ -508,7 +508,7 @@ namespace Policies_UpdationModule
                         {
                             clubcode = dr["Club-Code"].ToString();
                         }
-                        insert("AGMAST", "AGENCY_CD,name,AG_SINCE,BRN,CLUB,REN_DT,AFLAG", "'" + (dr["Agency-Code"] is DBNull ? "NULL" : dr["Agency-Code"].ToString().Trim()) + "','" + (dr["NAME"] is DBNull ? "NULL" : dr["NAME"].ToString().Replace("'", "''")) + "',#" + (dr["App.Date"] is DBNull ? "NULL" : Convert.ToDateTime(dr["App.Date"]).ToString("dd/MM/yyyy")) + "#,'" + (dr["Branch-Code"] is DBNull ? "NULL" : dr["Branch-Code"]) + "','" + clubcode + "',#" + (dr["License-Exp-Date"] is DBNull ? "NULL" : Convert.ToDateTime(dr["License-Exp-Date"]).ToString("dd/MM/yyyy")) + "#,'A'");
+                        insert("AGMAST", "AGENCY_CD,name,AG_SINCE,BRN,CLUB,REN_DT,AFLAG", "'" + (dr["Agency-Code"] is DBNull ? "NULL" : dr["Agency-Code"].ToString().Trim()) + "','" + (dr["NAME"] is DBNull ? "NULL" : dr["NAME"].ToString().Replace("'", "''")) + "',#" + (dr["App.Date"] is DBNull ? "NULL" : GuadLogic(Convert.ToDateTime(dr["App.Date"]).ToString("dd/MM/yyyy"))) + "#,'" + (dr["Branch-Code"] is DBNull ? "NULL" : dr["Branch-Code"]) + "','" + clubcode + "',#" + (dr["License-Exp-Date"] is DBNull ? "NULL" : GuadLogic(Convert.ToDateTime(dr["License-Exp-Date"]).ToString("dd/MM/yyyy"))) + "#,'A'");
                     }
                 }
             }
