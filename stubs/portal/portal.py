@@ -259,7 +259,10 @@ def main():
         subprocess.run(["openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-days", "3650", "-subj", "/CN=localhost",
                         "-addext", "subjectAltName=DNS:localhost,IP:127.0.0.1", "-keyout", KEY, "-out", CERT],
                        check=True, stdout=subprocess.DEVNULL, stderr=subprocess.DEVNULL)
-    subprocess.run(["cert-sync", "--quiet", "--user", CERT], check=True, stdout=subprocess.DEVNULL)
+    # Twice: where the store trusts the localhost certificate of another clone, the first pass
+    # writes this one under the same file name and then removes that file with the old one.
+    for _ in range(2):
+        subprocess.run(["cert-sync", "--quiet", "--user", CERT], check=True, stdout=subprocess.DEVNULL)
     server = http.server.ThreadingHTTPServer(("127.0.0.1", port), Portal)
     context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
     context.load_cert_chain(CERT, KEY)
