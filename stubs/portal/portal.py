@@ -119,10 +119,14 @@ def table(kind, rows, first):
     return "\n".join(lines)
 
 
+def page_count(rows):
+    return max(1, -(-len(rows) // PAGE_ROWS))
+
+
 def page_of(session, kind):
     state = session["listings"][kind]
     rows, page = state["rows"], state["page"]
-    pages = max(1, -(-len(rows) // PAGE_ROWS))
+    pages = page_count(rows)
     shown = rows[(page - 1) * PAGE_ROWS:page * PAGE_ROWS]
     return table(kind, shown, (page - 1) * PAGE_ROWS + 1) + "\n<div>Page %d of %d</div>" % (page, pages)
 
@@ -182,8 +186,7 @@ class Portal(http.server.BaseHTTPRequestHandler):
         if action[-1] in ("pageSelector", "PageSelector"):
             kind = LISTINGS[action[-2]]
             state = session["listings"][kind]
-            pages = max(1, -(-len(state["rows"]) // PAGE_ROWS))
-            state["page"] = min(pages, state["page"] + 1 if field(form, "pageSelect") == "N" else int(field(form, "goToPage")))
+            state["page"] = min(page_count(state["rows"]), state["page"] + 1 if field(form, "pageSelect") == "N" else int(field(form, "goToPage")))
             return self.page(page_of(session, kind))
         if action[-1] == "getPoliciesForAgent":
             needs_captcha = "captchaNo" in "".join(form)
