@@ -13,7 +13,7 @@ portal=$!
 trap 'kill $portal' EXIT
 until grep -q listening portal.log; do kill -0 $portal; sleep 0.2; done
 cd "$bin"
-export LANG=en_US.UTF-8 MONO_IOMAP=all
+export LANG=en_GB.UTF-8 MONO_IOMAP=all
 if [ -n "${DISPLAY:-}" ]; then
   mono Policies_UpdationModule.exe "$@"
 else

@@ -46,11 +46,19 @@ namespace Policies_UpdationModule
 
         private static System.Reflection.Assembly CurrentDomain_AssemblyResolve(object sender, System.ResolveEventArgs args)
         {
+            if (new AssemblyName(args.Name).Name != "ZalroviaRegistration")
+            {
+                return null;
+            }
             string dllFilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles) + "\\ZALROVIA\\ZalroviaRegistration.dll";
             return Assembly.LoadFile(dllFilePath);
         }
         private static System.Reflection.Assembly CurrentDomains_AssemblyResolve(object sender, System.ResolveEventArgs args)
         {
+            if (new AssemblyName(args.Name).Name != "OCRLibrary")
+            {
+                return null;
+            }
             string desdll = Application.StartupPath + "\\OCRLibrary.dll";
 
             return System.Reflection.Assembly.LoadFile(desdll);
