@@ -15,7 +15,7 @@ namespace Policies_UpdationModule
                 string destfile = Application.StartupPath + "\\Newtonsoft.Json.dll";
                 System.Net.WebClient webClient = new System.Net.WebClient();
                 webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
-                webClient.DownloadFileAsync(new Uri("http://downloads.example/update/support/Newtonsoft.Json.dll"), destfile);
+                webClient.DownloadFileAsync(new Uri("https://downloads.example/update/support/Newtonsoft.Json.dll"), destfile);
             }
             if (!System.IO.Directory.Exists(path))
             {

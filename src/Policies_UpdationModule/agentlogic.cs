@@ -3,6 +3,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
+using System.Globalization;
 namespace Policies_UpdationModule
 {
     class agentlogic
@@ -312,6 +313,9 @@ namespace Policies_UpdationModule
                         renewwebpage = renewwebpage.Substring(0, indextable);
                         renewwebpage = renewwebpage.Replace("&nbsp;", "");
                         UniversalCalander = null;
+                        // the calendar's first page: the rows to colour are the calendar's alone
+                        if (CnSettings.dt1.Rows.Count == 0)
+                            polistr = "";
                         CnSettings.dt1 = AddDataToDataTableForPolicyCalendar(CnSettings.dt1, renewwebpage, frm, lst);
                         cmfn.SetTextforlist(lst, Convert.ToString(CnSettings.dt1.Rows.Count) + " Data retrieved From Policy Calendar");
                         cmfn.gridbindmethod(dgt, CnSettings.dt1,false);
@@ -538,7 +542,7 @@ namespace Policies_UpdationModule
                                 perstr = perstr.Substring(0, intEndPos);
                                 intStartPos = perstr.IndexOf("<span class=\"displayTableData\">");
                                 if (intStartPos < 0)
-                                    intStartPos = webpage.IndexOf("<span class=\"displayTableData \">");
+                                    intStartPos = perstr.IndexOf("<span class=\"displayTableData \">");
                                 perstr = perstr.Substring(intStartPos, perstr.Length - intStartPos);
                             }
 
@@ -603,10 +607,10 @@ namespace Policies_UpdationModule
                                             if (rmndate1 != null)
                                             {
                                                 if(!string.IsNullOrEmpty(rmndate1.ToString()))
-                                                 if (newrow["fupdate"].ToString() != Convert.ToDateTime(rmndate1).ToString("dd/MM/yyyy"))
+                                                 if (newrow["fupdate"].ToString() != Convert.ToDateTime(rmndate1).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture))
                                                 {
                                                  queryobj.DFourth("NEXTPREM=#" + SqlDate(queryobj.GuadLogic( newrow["fupdate"].ToString())) + "#", "POLICIES", "POLICY_NO='" + SqlText(newrow["POLICY-NO"]) + "'");
-                                                    queryobj.insert("NBFUP", "POLICY_NO,[DATE],NBFUP", (object.ReferenceEquals(newrow["POLICY-NO"], System.DBNull.Value) ? "NULL" : "'" + SqlText(newrow["POLICY-NO"]) + "'") + ",'" + System.DateTime.Now.ToString("dd/MM/yyyy") + "'" + ",'" + "FUP" + "'");
+                                                    queryobj.insert("NBFUP", "POLICY_NO,[DATE],NBFUP", (object.ReferenceEquals(newrow["POLICY-NO"], System.DBNull.Value) ? "NULL" : "'" + SqlText(newrow["POLICY-NO"]) + "'") + ",'" + System.DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) + "'" + ",'" + "FUP" + "'");
                                                     polistr = polistr + "," + Convert.ToString(dt1.Rows.Count - 1);
                                                 }
                                             }
@@ -784,11 +788,11 @@ namespace Policies_UpdationModule
                             if (intStartPos > 0)
                             {
                                 perstr = perstr.Substring(intStartPos, perstr.Length - intStartPos);
-                                intEndPos = perstr.IndexOf("</SPAN>");
+                                intEndPos = perstr.IndexOf("</SPAN>", StringComparison.OrdinalIgnoreCase);
                                 perstr = perstr.Substring(0, intEndPos);
                                 intStartPos = perstr.IndexOf("<SPAN class=displayTableData>");
                                 if (intStartPos < 0)
-                                    intStartPos = webpage.IndexOf("<SPAN class=\"displayTableData \">");
+                                    intStartPos = perstr.IndexOf("<SPAN class=\"displayTableData", StringComparison.OrdinalIgnoreCase);
                                 perstr = perstr.Substring(intStartPos, perstr.Length - intStartPos);
                             }
                             switch (intColCount)

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Microsoft.ApplicationBlocks.Data;
 using System.Drawing;
 using System.Data.OleDb;
+using System.Globalization;
 
 namespace Policies_UpdationModule
 {
@@ -27,21 +28,24 @@ namespace Policies_UpdationModule
             {
                 // Show error
                 MessageBox.Show(er.Message);
-                return dtTabletctax.Tables[0];
+                return null;
             }
         }
 
-        public bool insert(string table, string fields, string fldvalue)
+        // values: those of the ? marks in fldvalue, in order
+        public bool insert(string table, string fields, string fldvalue, params object[] values)
         {
             string sSQLt;
             try
             {
                 sSQLt = "insert into " + table + " (" + fields + ") values" + "(" + fldvalue + ")";
-                SqlHelper.ExecuteNonQuery(CnSettings.cnString1, System.Data.CommandType.Text, sSQLt);
+                SqlHelper.ExecuteNonQuery(CnSettings.cnString1, System.Data.CommandType.Text, sSQLt, values);
                 return true;
             }
-            catch
+            catch (Exception er)
             {
+                // Show error
+                MessageBox.Show(er.Message);
                 return false;
             }
         }
@@ -133,6 +137,19 @@ namespace Policies_UpdationModule
             }
         }
 
+
+        // a statement's value for the "NULL" that the code writes where it has none
+        private static object sqlvalue(object value)
+        {
+            return "NULL".Equals(value) ? null : value;
+        }
+
+        // a dd/MM/yyyy date as a statement's value; null where it is none
+        private static object sqldate(string dt)
+        {
+            DateTime date;
+            return DateTime.TryParseExact(dt, "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out date) ? (object)date : null;
+        }
 
         public string GuadLogic(string dt)
         {
@@ -302,7 +319,7 @@ namespace Policies_UpdationModule
                     {  //here updating policies for different agent code.
                         string depicttable = "customer_mas";
                         string depictfields = "policy_no,add1,mode,plan,term, pp_term,sum_assd,instl_prem,fup,doc,agent_code";
-                        if (insert(depicttable, depictfields, (dr["POLICY-NO"] is DBNull ? "NULL" : dr["POLICY-NO"]) + ",'" + dr["Name"].ToString().Replace("'", "''") + "','" + dr["mode"].ToString().Substring(0, 1) + "'," + (dr["PLAN-NO"] is DBNull ? "NULL" : dr["PLAN-NO"]) + "," + (dr["PlanTerm"] is DBNull ? "NULL" : dr["PlanTerm"]) + "," + (dr["PlanTerm"] is DBNull ? "NULL" : dr["PlanTerm"]) + "," + (dr["SUM-ASSURED"] is DBNull ? "NULL" : dr["SUM-ASSURED"].ToString().Replace(",", "")) + "," + premium + "," + (dr["fupdate"] is DBNull ? "NULL" : GetMonthYear(dr["fupdate"].ToString())) + ",#" + GuadLogic(dr["doc"].ToString()) + "#,'" + agencycode + "'"))
+                        if (insert(depicttable, depictfields, "?,?,?,?,?,?,?,?,?,?,?", dr["POLICY-NO"], dr["Name"], dr["mode"].ToString().Substring(0, 1), dr["PLAN-NO"], dr["PlanTerm"], dr["PlanTerm"], sqlvalue(dr["SUM-ASSURED"] is DBNull ? "NULL" : dr["SUM-ASSURED"].ToString().Replace(",", "")), sqlvalue(premium), sqlvalue(dr["fupdate"] is DBNull ? "NULL" : GetMonthYear(dr["fupdate"].ToString())), sqldate(dr["doc"].ToString()), agencycode))
                         {
 
                             comcl.SetTextforcontrols(frm, "Updating Policies..    " + numbering + "  of  " + cntrows + dostring);
@@ -320,7 +337,7 @@ namespace Policies_UpdationModule
                     {
                         string depicttable = "customer_mas";
                         string depictfields = "policy_no,add1,mode,plan,term, pp_term,sum_assd,instl_prem,fup,doc,agent_code";
-                        if (insert(depicttable, depictfields, (dr["POLICY-NO"] is DBNull ? "NULL" : dr["POLICY-NO"]) + ",'" + dr["Name"].ToString().Replace("'", "''") + "','" + dr["mode"].ToString().Substring(0, 1) + "'," + (dr["PLAN-NO"] is DBNull ? "NULL" : dr["PLAN-NO"]) + "," + (dr["PlanTerm"] is DBNull ? "NULL" : dr["PlanTerm"]) + "," + (dr["PlanTerm"] is DBNull ? "NULL" : dr["PlanTerm"]) + "," + (dr["SUM-ASSURED"] is DBNull ? "NULL" : dr["SUM-ASSURED"].ToString().Replace(",", "")) + "," + premium + "," + (dr["fupdate"] is DBNull ? "NULL" : GetMonthYear(dr["fupdate"].ToString())) + ",#" + GuadLogic(dr["doc"].ToString()) + "#, '" + agencycode + "'"))
+                        if (insert(depicttable, depictfields, "?,?,?,?,?,?,?,?,?,?,?", dr["POLICY-NO"], dr["Name"], dr["mode"].ToString().Substring(0, 1), dr["PLAN-NO"], dr["PlanTerm"], dr["PlanTerm"], sqlvalue(dr["SUM-ASSURED"] is DBNull ? "NULL" : dr["SUM-ASSURED"].ToString().Replace(",", "")), sqlvalue(premium), sqlvalue(dr["fupdate"] is DBNull ? "NULL" : GetMonthYear(dr["fupdate"].ToString())), sqldate(dr["doc"].ToString()), agencycode))
                         {
                             comcl.SetTextforcontrols(frm, "Updating Policies..    " + numbering + "  of  " + cntrows + dostring);
                             comcl.SetTextforlist(lst, "Updating Policies..    " + numbering + "  of  " + cntrows + dostring);
@@ -398,7 +415,7 @@ namespace Policies_UpdationModule
 
                         string depicttable = "customer_mas";
                         string depictfields = "policy_no,add1,mode,plan,term, pp_term,sum_assd,instl_prem,fup,doc,agent_code";
-                        if (insert(depicttable, depictfields, (dr["POLICY-NO"] is DBNull ? "NULL" : dr["POLICY-NO"]) + ",'" + dr["Name"].ToString().Replace("'", "''") + "','" + dr["mode"].ToString().Substring(0, 1) + "'," + (dr["PLAN-NO"] is DBNull ? "NULL" : dr["PLAN-NO"]) + "," + (dr["PlanTerm"] is DBNull ? "NULL" : dr["PlanTerm"]) + "," + (dr["PlanTerm"] is DBNull ? "NULL" : dr["PlanTerm"]) + "," + (dr["SUM-ASSURED"] is DBNull ? "NULL" : dr["SUM-ASSURED"].ToString().Replace(",", "")) + "," + premium + "," + (dr["fupdate"] is DBNull ? "NULL" : GetMonthYear(dr["fupdate"].ToString())) + ",#" + GuadLogic(dr["doc"].ToString()) + "#,'" + agencycode + "'"))
+                        if (insert(depicttable, depictfields, "?,?,?,?,?,?,?,?,?,?,?", dr["POLICY-NO"], dr["Name"], dr["mode"].ToString().Substring(0, 1), dr["PLAN-NO"], dr["PlanTerm"], dr["PlanTerm"], sqlvalue(dr["SUM-ASSURED"] is DBNull ? "NULL" : dr["SUM-ASSURED"].ToString().Replace(",", "")), sqlvalue(premium), sqlvalue(dr["fupdate"] is DBNull ? "NULL" : GetMonthYear(dr["fupdate"].ToString())), sqldate(dr["doc"].ToString()), agencycode))
                         {
                             comcl.SetTextforlist(lst, "Updating Policies " + numbering + "  out of  " + cntrows + dostring);
 
@@ -415,7 +432,7 @@ namespace Policies_UpdationModule
                     {
                         string depicttable = "customer_mas";
                         string depictfields = "policy_no,add1,mode,plan,term, pp_term,sum_assd,instl_prem,fup,doc,agent_code";
-                        if (insert(depicttable, depictfields, (dr["POLICY-NO"] is DBNull ? "NULL" : dr["POLICY-NO"]) + ",'" + dr["Name"].ToString().Replace("'", "''") + "','" + dr["mode"].ToString().Substring(0, 1) + "'," + (dr["PLAN-NO"] is DBNull ? "NULL" : dr["PLAN-NO"]) + "," + (dr["PlanTerm"] is DBNull ? "NULL" : dr["PlanTerm"]) + "," + (dr["PlanTerm"] is DBNull ? "NULL" : dr["PlanTerm"]) + "," + (dr["SUM-ASSURED"] is DBNull ? "NULL" : dr["SUM-ASSURED"].ToString().Replace(",", "")) + "," + premium + "," + (dr["fupdate"] is DBNull ? "NULL" : GetMonthYear(dr["fupdate"].ToString())) + ",#" + GuadLogic(dr["doc"].ToString()) + "#, '" + agencycode + "'"))
+                        if (insert(depicttable, depictfields, "?,?,?,?,?,?,?,?,?,?,?", dr["POLICY-NO"], dr["Name"], dr["mode"].ToString().Substring(0, 1), dr["PLAN-NO"], dr["PlanTerm"], dr["PlanTerm"], sqlvalue(dr["SUM-ASSURED"] is DBNull ? "NULL" : dr["SUM-ASSURED"].ToString().Replace(",", "")), sqlvalue(premium), sqlvalue(dr["fupdate"] is DBNull ? "NULL" : GetMonthYear(dr["fupdate"].ToString())), sqldate(dr["doc"].ToString()), agencycode))
                         {
                             comcl.SetTextforlist(lst, "Updating Policies " + numbering + "  out of  " + cntrows + dostring);
 
@@ -451,7 +468,7 @@ namespace Policies_UpdationModule
                   }
             double SUM_ASSURED = Convert.ToDouble(strBidNames.Split('!')[6]);
             string FUP = strBidNames.Split('!')[7];
-            string DOC = GuadLogic(strBidNames.Split('!')[8]);
+            string DOC = strBidNames.Split('!')[8];
 
             // here is the condition which use where new policy insertion comes in use
 
@@ -459,7 +476,7 @@ namespace Policies_UpdationModule
                 {  //here updating policies for different agent code.
                     string depicttable = "customer_mas";
                     string depictfields = "policy_no,add1,mode,plan,term, pp_term,sum_assd,instl_prem,fup,doc,agent_code";
-                    if (insert(depicttable, depictfields, PolicyNumber + ",'" + Name.Replace("'", "''") + "','" + Mode.Substring(0, 1) + "'," + Plan_no + "," + PlanTerm + "," + PlanPPT + "," + SUM_ASSURED + "," + PREMIUM + "," + GetMonthYear(FUP) + ",#" + DOC + "#,'" + agencycode + "'"))
+                    if (insert(depicttable, depictfields, "?,?,?,?,?,?,?,?,?,?,?", PolicyNumber, Name, Mode.Substring(0, 1), Plan_no, PlanTerm, PlanPPT, SUM_ASSURED, PREMIUM, sqlvalue(GetMonthYear(FUP)), sqldate(DOC), agencycode))
                     {
                     }
                 }
@@ -467,7 +484,7 @@ namespace Policies_UpdationModule
                 {
                     string depicttable = "customer_mas";
                     string depictfields = "policy_no,add1,mode,plan,term, pp_term,sum_assd,instl_prem,doc,agent_code";
-                    if (insert(depicttable, depictfields, PolicyNumber + ",'" + Name.Replace("'", "''") + "','" + Mode.Substring(0, 1) + "'," + Plan_no + "," + PlanTerm + "," + PlanPPT + "," + SUM_ASSURED + "," + PREMIUM + ",#" + DOC + "#,'" + agencycode + "'"))
+                    if (insert(depicttable, depictfields, "?,?,?,?,?,?,?,?,?,?", PolicyNumber, Name, Mode.Substring(0, 1), Plan_no, PlanTerm, PlanPPT, SUM_ASSURED, PREMIUM, sqldate(DOC), agencycode))
                     {
                     }
                 }
@@ -508,7 +525,7 @@ namespace Policies_UpdationModule
                         {
                             clubcode = dr["Club-Code"].ToString();
                         }
-                        insert("AGMAST", "AGENCY_CD,name,AG_SINCE,BRN,CLUB,REN_DT,AFLAG", "'" + (dr["Agency-Code"] is DBNull ? "NULL" : dr["Agency-Code"].ToString().Trim()) + "','" + (dr["NAME"] is DBNull ? "NULL" : dr["NAME"].ToString().Replace("'", "''")) + "',#" + (dr["App.Date"] is DBNull ? "NULL" : GuadLogic(Convert.ToDateTime(dr["App.Date"]).ToString("dd/MM/yyyy"))) + "#,'" + (dr["Branch-Code"] is DBNull ? "NULL" : dr["Branch-Code"]) + "','" + clubcode + "',#" + (dr["License-Exp-Date"] is DBNull ? "NULL" : GuadLogic(Convert.ToDateTime(dr["License-Exp-Date"]).ToString("dd/MM/yyyy"))) + "#,'A'");
+                        insert("AGMAST", "AGENCY_CD,name,AG_SINCE,BRN,CLUB,REN_DT,AFLAG", "?,?,?,?,?,?,'A'", dr["Agency-Code"] is DBNull ? dr["Agency-Code"] : dr["Agency-Code"].ToString().Trim(), dr["NAME"], sqldate(dr["App.Date"].ToString()), dr["Branch-Code"], clubcode, sqldate(dr["License-Exp-Date"].ToString()));
                     }
                 }
             }

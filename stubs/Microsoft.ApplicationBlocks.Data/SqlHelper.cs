@@ -13,11 +13,17 @@ namespace Microsoft.ApplicationBlocks.Data
 {
     public static class SqlHelper
     {
-        public static int ExecuteNonQuery(string connectionString, CommandType commandType, string commandText)
+        // parameterValues: the values of the statement's ? marks in order, as OleDb binds them;
+        // a date is stored as a Jet date literal is
+        public static int ExecuteNonQuery(string connectionString, CommandType commandType, string commandText, params object[] parameterValues)
         {
             using (SqliteConnection cn = Open(connectionString))
             using (SqliteCommand cmd = new SqliteCommand(JetToSqlite(commandText), cn))
             {
+                foreach (object value in parameterValues)
+                {
+                    cmd.Parameters.Add(new SqliteParameter { Value = value is DateTime ? IsoDate((DateTime)value) : value });
+                }
                 return cmd.ExecuteNonQuery();
             }
         }
@@ -51,6 +57,11 @@ namespace Microsoft.ApplicationBlocks.Data
             return cn;
         }
 
+        private static string IsoDate(DateTime date)
+        {
+            return date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
         private static string JetToSqlite(string commandText)
         {
             return Regex.Replace(commandText, @"#(\d{1,2}/\d{1,2}/\d{4})#", m =>
@@ -59,7 +70,7 @@ namespace Microsoft.ApplicationBlocks.Data
                 if (DateTime.TryParseExact(m.Groups[1].Value, "M/d/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date)
                     || DateTime.TryParseExact(m.Groups[1].Value, "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
                 {
-                    return "'" + date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "'";
+                    return "'" + IsoDate(date) + "'";
                 }
                 return m.Value;
             });

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using Xunit;
 using static Policies_UpdationModule.Tests.Harness;
 
@@ -60,6 +62,44 @@ namespace Policies_UpdationModule.Tests
                 Assert.Equal(new[] { "9001", "9002" }, h.Column("SELECT POLICY_NO FROM NBFUP WHERE NBFUP = 'FUP' AND [DATE] = @p0 ORDER BY POLICY_NO", System.DateTime.Now.ToString("dd/MM/yyyy")).ToArray());
                 Assert.Equal(9, h.Column("SELECT policy_no FROM customer_mas WHERE mode = 'H' AND agent_code = 'AG001'").Count);
             }
+        }
+
+        [Fact]
+        public void NB_with_a_wrong_password_stops_at_login()
+        {
+            using (Harness h = new Harness(Portal(new[] { Policy("8001", "AG001", "01/01/1980", "11/03/2025", "01/05/2026") })))
+            {
+                h.Run("NB", "AG001", "wrong", "01/01/2025", "31/12/2025", "01/04/2026", "30/06/2026", false);
+
+                Assert.Equal("Login Failed. Invalid Id And Password.", h.Status[h.Status.Count - 1]);
+                Assert.Empty(h.Messages);
+                Assert.Null(h.Value("SELECT policy_no FROM customer_mas"));
+            }
+        }
+
+        // A cell may hold a second value after <br>, its span's class with or without the trailing
+        // space; the row is read all the same.
+        [Fact]
+        public void Calendar_and_lapsed_rows_with_a_second_value_in_a_cell_are_read()
+        {
+            using (Harness h = new Harness())
+            using (h.Answer())
+            {
+                CnSettings.returnvalue = new[] { "", "NB", "AG001", "", "", "", "", "", "true" };
+                agentlogic logic = new agentlogic();
+                DataTable calendar = logic.AddDataToDataTableForPolicyCalendar(new creattable().policycalandarTB(), Table("8001", "Holder 8001</span><br><span class=\"displayTableData \">Joint", "814", "20", "100000", "5000", "05/05/2026", "05/03/2020", "Yearly"), null, null);
+                DataTable lapsed = logic.AddDataToDataTableForlapsedpolicy(new creattable().lapsedpolicyTB(), Table("8002", "Holder 8002</span><br><span class=\"displayTableData\">Joint", "5000", "10/08/2025", "Yearly", "15000", "450", "06/03/2024"), null, null);
+
+                Assert.Equal("8001|Holder 8001|Yearly", string.Join("|", calendar.Rows.Cast<DataRow>().Select(r => r["POLICY-NO"] + "|" + r["NAME"] + "|" + r["MODE"])));
+                Assert.Equal("8002|Holder 8002|450", string.Join("|", lapsed.Rows.Cast<DataRow>().Select(r => r["POLICY-NO"] + "|" + r["NAME"] + "|" + r["Lost-Comm"])));
+                Assert.Empty(h.Messages);
+            }
+        }
+
+        // a listing's table from its heading on, one row, in the lines that agentlogic reads
+        static string Table(params string[] cells)
+        {
+            return "<tr class=\"tableHeadingBG\"><th>S.No</th></tr>\n<tr>\n" + string.Join("\n", new[] { "1" }.Concat(cells).Select(c => "<td><span class=\"displayTableData\">" + c + "</span></td>")) + "\n</tr>\n";
         }
     }
 }

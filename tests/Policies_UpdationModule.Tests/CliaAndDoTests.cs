@@ -13,7 +13,7 @@ namespace Policies_UpdationModule.Tests
             return new
             {
                 users = new[] { User("CL001", "clia@123", "clia", "AG002", "AG003"), User("DO001", "do@123", "do", "AG001", "AG002") },
-                agencies = new[] { Agency("AG001", "12/05/2010"), Agency("AG002", "23/08/2015"), Agency("AG003", "04/02/2019") },
+                agencies = new[] { Agency("AG001", "12/05/2010"), Agency("AG002", "23/08/2015"), Agency("AG003", "04/02/2019", "CM's Club") },
                 policies
             };
         }
@@ -38,7 +38,7 @@ namespace Policies_UpdationModule.Tests
                 h.Run("CLIANB", "CL001", "clia@123", "01/04/2026", "30/06/2026", "", "", true);
                 h.Run("CLIANB", "CL001", "clia@123", "01/04/2026", "30/06/2026", "", "", true);
 
-                Assert.Equal(new[] { "AG002", "AG003|Agency AG003|2019-02-04|48A|CM|2028-05-11|A" }, h.Column("SELECT AGENCY_CD||IFNULL('|'||name||'|'||AG_SINCE||'|'||BRN||'|'||CLUB||'|'||REN_DT||'|'||AFLAG, '') FROM AGMAST ORDER BY AGENCY_CD").ToArray());
+                Assert.Equal(new[] { "AG002", "AG003|Agency AG003|2019-02-04|48A|CM's Club|2028-05-11|A" }, h.Column("SELECT AGENCY_CD||IFNULL('|'||name||'|'||AG_SINCE||'|'||BRN||'|'||CLUB||'|'||REN_DT||'|'||AFLAG, '') FROM AGMAST ORDER BY AGENCY_CD").ToArray());
                 Assert.Equal(new[] { "3001|Q|AG003", "3002|Q|AG003", "3003|Q|AG003" }, h.Column("SELECT policy_no||'|'||mode||'|'||agent_code FROM customer_mas ORDER BY policy_no").ToArray());
             }
         }
@@ -70,6 +70,18 @@ namespace Policies_UpdationModule.Tests
 
                 Assert.Equal(new[] { "Record Not found Under This Time Period" }, h.Messages);
                 Assert.Null(h.Value("SELECT policy_no FROM customer_mas"));
+            }
+        }
+
+        [Fact]
+        public void DONBS_with_a_wrong_password_stops_at_login()
+        {
+            using (Harness h = new Harness(Portal(Policies())))
+            {
+                h.Run("DONBS", "DO001", "wrong", "01/01/2025", "31/12/2025", "01/04/2026", "30/06/2026", false);
+
+                Assert.Equal("Login Failed. Invalid Id And Password.", h.Status[h.Status.Count - 1]);
+                Assert.Empty(h.Messages);
             }
         }
 

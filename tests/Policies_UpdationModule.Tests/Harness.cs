@@ -66,9 +66,9 @@ namespace Policies_UpdationModule.Tests
             return new { id, password, role, agencies };
         }
 
-        public static object Agency(string code, string appDate)
+        public static object Agency(string code, string appDate, string club = "CM")
         {
-            return new { code, name = "Agency " + code, app_date = appDate, branch = "48A", club = "CM", licence_expiry = "11/05/2028" };
+            return new { code, name = "Agency " + code, app_date = appDate, branch = "48A", club, licence_expiry = "11/05/2028" };
         }
 
         public static object Policy(string number, string agency, string dob, string doc, string fup, string mode = "Yearly", bool lapsed = false)
@@ -89,6 +89,25 @@ namespace Policies_UpdationModule.Tests
             }
             Button start = Find<Button>(agent).Single(b => b.Text == "Start");
             start.PerformClick();
+            using (Answer())
+            {
+                DateTime until = DateTime.Now.AddMinutes(3);
+                while (!start.Enabled)
+                {
+                    if (DateTime.Now > until) throw new TimeoutException(mode + " did not end");
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+            }
+            Grid = Find<DataGridView>(agent).Single();
+            Status.Clear();
+            Status.AddRange(Find<ListBox>(agent).Single().Items.Cast<string>());
+        }
+
+        // Answers the dialogs that this thread's loops show: a captcha from the stand-in's log, the
+        // agency to pick; message boxes are noted and closed.
+        public System.Windows.Forms.Timer Answer()
+        {
             HashSet<Form> answered = new HashSet<Form>();
             int first, captchaForms;
             lock (captchas) first = captchaForms = captchas.Count;
@@ -125,17 +144,7 @@ namespace Policies_UpdationModule.Tests
                 }
             };
             timer.Start();
-            DateTime until = DateTime.Now.AddMinutes(3);
-            while (!start.Enabled)
-            {
-                if (DateTime.Now > until) throw new TimeoutException(mode + " did not end");
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            timer.Dispose();
-            Grid = Find<DataGridView>(agent).Single();
-            Status.Clear();
-            Status.AddRange(Find<ListBox>(agent).Single().Items.Cast<string>());
+            return timer;
         }
 
         // the policy numbers of the grid's rows that the run coloured red
