@@ -27,8 +27,8 @@ namespace Policies_UpdationModule
             return Convert.ToString(value).Replace("#", string.Empty);
         }
 
-        #region Date Guad Logic
-        private string GuadLogic(string dt)
+        #region Date as Month/Day/Year
+        private string GetMonthDayYear(string dt)
         {
             string[] values = dt.Split('/');
             try
@@ -52,7 +52,7 @@ namespace Policies_UpdationModule
         }
         #endregion
 
-        #region datatable for birthday guad
+        #region datatable for birthday
         public void AddDataToDataTableBD(string agentstr, string dostr, string cliastr, Form frm, DataGridView dgt, ListBox lst)
         {
             int indexloc;
@@ -175,14 +175,14 @@ namespace Policies_UpdationModule
                 {
                     if (ds.Tables[0].Rows[0][1].ToString().Trim() == "001")
                     {
-                        queryobj.DFourth("DOB_R=#" + SqlDate(GuadLogic(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
-                        queryobj.DFourth("DOB_A=#" + SqlDate(GuadLogic(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "DOB_A Is Null and FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
-                        queryobj.DFourth("DOB=#" + SqlDate(GuadLogic(dr["DOB"].ToString().Trim())) + "#", "FAMILY", "FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "'");
+                        queryobj.DFourth("DOB_R=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
+                        queryobj.DFourth("DOB_A=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "DOB_A Is Null and FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
+                        queryobj.DFourth("DOB=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "FAMILY", "FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "'");
                     }
                     else
                     {
-                        queryobj.DFourth("DOB_R=#" + SqlDate(GuadLogic(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
-                        queryobj.DFourth("DOB_A=#" + SqlDate(GuadLogic(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "DOB_A Is Null and FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
+                        queryobj.DFourth("DOB_R=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
+                        queryobj.DFourth("DOB_A=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "DOB_A Is Null and FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
                     }
                     totalpolicies++;
                     dgt.Rows[rowno - 1].DefaultCellStyle.ForeColor = Color.Red;
@@ -202,7 +202,7 @@ namespace Policies_UpdationModule
                 ds = queryobj.Dsecond1("DOB", "POLICIES", "POLICY_NO='" + SqlText(dr["POLICY-NO"].ToString().Trim()) + "'");
                 if (ds != null && ds.Tables[0].Rows.Count > 0)
                 {
-                    queryobj.DFourth("DOB=#" + SqlDate(GuadLogic(dr["DOB"].ToString().Trim())) + "#", "POLICIES", "POLICY_NO='" + SqlText(dr["POLICY-NO"].ToString().Trim()) + "'");
+                    queryobj.DFourth("DOB=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "POLICIES", "POLICY_NO='" + SqlText(dr["POLICY-NO"].ToString().Trim()) + "'");
                     totalpolicies++;
                     dgt.Rows[rowno - 1].DefaultCellStyle.ForeColor = Color.Red;
                 }
@@ -609,7 +609,7 @@ namespace Policies_UpdationModule
                                                 if(!string.IsNullOrEmpty(rmndate1.ToString()))
                                                  if (newrow["fupdate"].ToString() != Convert.ToDateTime(rmndate1).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture))
                                                 {
-                                                 queryobj.DFourth("NEXTPREM=#" + SqlDate(queryobj.GuadLogic( newrow["fupdate"].ToString())) + "#", "POLICIES", "POLICY_NO='" + SqlText(newrow["POLICY-NO"]) + "'");
+                                                 queryobj.DFourth("NEXTPREM=#" + SqlDate(queryobj.GetMonthDayYear( newrow["fupdate"].ToString())) + "#", "POLICIES", "POLICY_NO='" + SqlText(newrow["POLICY-NO"]) + "'");
                                                     queryobj.insert("NBFUP", "POLICY_NO,[DATE],NBFUP", (object.ReferenceEquals(newrow["POLICY-NO"], System.DBNull.Value) ? "NULL" : "'" + SqlText(newrow["POLICY-NO"]) + "'") + ",'" + System.DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) + "'" + ",'" + "FUP" + "'");
                                                     polistr = polistr + "," + Convert.ToString(dt1.Rows.Count - 1);
                                                 }

@@ -151,7 +151,7 @@ namespace Policies_UpdationModule
             return DateTime.TryParseExact(dt, "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out date) ? (object)date : null;
         }
 
-        public string GuadLogic(string dt)
+        public string GetMonthDayYear(string dt)
         {
             string[] sLine = dt.Split('/');
             try

@@ -8,13 +8,13 @@ namespace Policies_UpdationModule.Tests
         [Theory]
         [InlineData("25/03/1980", "1980-03-25")]
         [InlineData("05/03/1980", "1980-03-05")]
-        public void DFourth_stores_a_date_passed_through_GuadLogic_day_first(string portalDate, string stored)
+        public void DFourth_stores_a_date_passed_through_GetMonthDayYear_day_first(string portalDate, string stored)
         {
             using (Harness db = new Harness())
             {
                 queryfn query = new queryfn();
                 Assert.True(query.insert("POLICIES", "POLICY_NO,FAMILYCODE,PERSCODE", "'501','F1','001'"));
-                query.DFourth("NEXTPREM=#" + query.GuadLogic(portalDate) + "#", "POLICIES", "POLICY_NO='501'");
+                query.DFourth("NEXTPREM=#" + query.GetMonthDayYear(portalDate) + "#", "POLICIES", "POLICY_NO='501'");
                 Assert.Equal(stored, db.Value("SELECT NEXTPREM FROM POLICIES WHERE POLICY_NO = @p0", "501"));
             }
         }
