@@ -15,14 +15,14 @@ namespace Policies_UpdationModule
         {
            string sSQLt1;
            
-           DataSet dtTabletctax = null;
+           DataSet dtTable = null;
            try
            {
 
                sSQLt1 = Field;
-               dtTabletctax = SqlHelper.ExecuteDataset(CnSettings.cnString1, System.Data.CommandType.TableDirect,  sSQLt1);
+               dtTable = SqlHelper.ExecuteDataset(CnSettings.cnString1, System.Data.CommandType.TableDirect,  sSQLt1);
             
-                return dtTabletctax.Tables[0];
+                return dtTable.Tables[0];
             }
             catch (Exception er)
             {
@@ -268,7 +268,7 @@ namespace Policies_UpdationModule
             DataTable newdt = null;// this implementation is neccessary merely because of no of policies reconilation so we can sent perticular dataset
             Boolean Pol_Flag = false;
             Boolean Cust_Flag = false;
-            DataSet Dolicies = new DataSet();
+            DataSet Dpolicies = new DataSet();
             DataSet Dcust = new DataSet();
 
             if (CnSettings.returnvalue[8] == "true")
@@ -284,16 +284,16 @@ namespace Policies_UpdationModule
             int cntrows = newdt.Rows.Count;
 
             //Execute here so that cont. load will be improved rather than executing in foreach loop
-            Dolicies = Dsecond("POLICY_NO", "policies");
+            Dpolicies = Dsecond("POLICY_NO", "policies");
             Dcust = Dsecond("policy_no", "customer_mas");
             foreach (DataRow dr in newdt.Rows)
             {
                 cntrowindex++;
                 Pol_Flag = false;
                 Cust_Flag = false;
-                for (int cntpolicies = 0; cntpolicies <= Dolicies.Tables[0].Rows.Count - 1; cntpolicies++)
+                for (int cntpolicies = 0; cntpolicies <= Dpolicies.Tables[0].Rows.Count - 1; cntpolicies++)
                 {
-                    if (dr["POLICY-NO"].ToString() == Dolicies.Tables[0].Rows[cntpolicies][0].ToString())
+                    if (dr["POLICY-NO"].ToString() == Dpolicies.Tables[0].Rows[cntpolicies][0].ToString())
                     {
                         Pol_Flag = true;
                     }
@@ -361,7 +361,7 @@ namespace Policies_UpdationModule
             DataTable newdt = null;// this implementation is neccessary merely because of no of policies reconilation so we can sent perticular dataset
             Boolean Pol_Flag = false;
             Boolean Cust_Flag = false;
-            DataSet Dolicies = new DataSet();
+            DataSet Dpolicies = new DataSet();
             DataSet Dcust = new DataSet();
 
             if (CnSettings.returnvalue[8] == "true")
@@ -377,16 +377,16 @@ namespace Policies_UpdationModule
             int cntrows = newdt.Rows.Count;
 
             //Execute here so that cont. load will be improved rather than executing in foreach loop
-            Dolicies = Dsecond("POLICY_NO", "policies");
+            Dpolicies = Dsecond("POLICY_NO", "policies");
             Dcust = Dsecond("policy_no", "customer_mas");
             foreach (DataRow dr in newdt.Rows)
             {
                 cntrowindex++;
                 Pol_Flag = false;
                 Cust_Flag = false;
-                for (int cntpolicies = 0; cntpolicies <= Dolicies.Tables[0].Rows.Count - 1; cntpolicies++)
+                for (int cntpolicies = 0; cntpolicies <= Dpolicies.Tables[0].Rows.Count - 1; cntpolicies++)
                 {
-                    if (dr["POLICY-NO"].ToString() == Dolicies.Tables[0].Rows[cntpolicies][0].ToString())
+                    if (dr["POLICY-NO"].ToString() == Dpolicies.Tables[0].Rows[cntpolicies][0].ToString())
                     {
                         Pol_Flag = true;
                     }
@@ -450,12 +450,12 @@ namespace Policies_UpdationModule
             }
         }
 
-        public void datainsertion_new(string policyno, string agencycode, string getName)
+        public void datainsertion_new(string policyno, string agencycode, string policydetails)
         {            
             #region Fetched Values & Insert into Customer_mas
 
             int PolicyNumber = Convert.ToInt32(policyno);
-            string strBidNames = getName;
+            string strBidNames = policydetails;
             string Name = strBidNames.Split('!')[0];
             string Mode = strBidNames.Split('!')[1];
             int Plan_no = Convert.ToInt32(strBidNames.Split('!')[2]);
