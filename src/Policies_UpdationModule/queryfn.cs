@@ -13,14 +13,11 @@ namespace Policies_UpdationModule
     {
         public DataTable Dsecond(string Field)
         {
-           string sSQLt1;
-           
            DataSet dtTable = null;
            try
            {
 
-               sSQLt1 = Field;
-               dtTable = SqlHelper.ExecuteDataset(CnSettings.cnString1, System.Data.CommandType.TableDirect,  sSQLt1);
+               dtTable = SqlHelper.ExecuteDataset(CnSettings.cnString1, System.Data.CommandType.TableDirect,  Field);
             
                 return dtTable.Tables[0];
             }
@@ -455,20 +452,19 @@ namespace Policies_UpdationModule
             #region Fetched Values & Insert into Customer_mas
 
             int PolicyNumber = Convert.ToInt32(policyno);
-            string strBidNames = policydetails;
-            string Name = strBidNames.Split('!')[0];
-            string Mode = strBidNames.Split('!')[1];
-            int Plan_no = Convert.ToInt32(strBidNames.Split('!')[2]);
-            int PlanTerm = Convert.ToInt32(strBidNames.Split('!')[3]);
-            int PlanPPT = Convert.ToInt32(strBidNames.Split('!')[4]);
+            string Name = policydetails.Split('!')[0];
+            string Mode = policydetails.Split('!')[1];
+            int Plan_no = Convert.ToInt32(policydetails.Split('!')[2]);
+            int PlanTerm = Convert.ToInt32(policydetails.Split('!')[3]);
+            int PlanPPT = Convert.ToInt32(policydetails.Split('!')[4]);
             double PREMIUM = 0;
-                  if (strBidNames.Split('!')[5] != "NA")
+                  if (policydetails.Split('!')[5] != "NA")
                   {
-                      PREMIUM = Convert.ToDouble(strBidNames.Split('!')[5]);
+                      PREMIUM = Convert.ToDouble(policydetails.Split('!')[5]);
                   }
-            double SUM_ASSURED = Convert.ToDouble(strBidNames.Split('!')[6]);
-            string FUP = strBidNames.Split('!')[7];
-            string DOC = strBidNames.Split('!')[8];
+            double SUM_ASSURED = Convert.ToDouble(policydetails.Split('!')[6]);
+            string FUP = policydetails.Split('!')[7];
+            string DOC = policydetails.Split('!')[8];
 
             // here is the condition which use where new policy insertion comes in use
 
@@ -519,7 +515,7 @@ namespace Policies_UpdationModule
                         string clubcode = null;
                         if (dr["Club-Code"].ToString().Length > 8)
                         {
-                            clubcode = dr["Club-Code"].ToString().Substring(0, 9).ToString();
+                            clubcode = dr["Club-Code"].ToString().Substring(0, 9);
                         }
                         else
                         {
