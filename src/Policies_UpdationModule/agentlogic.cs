@@ -97,7 +97,6 @@ namespace Policies_UpdationModule
         {
             string webpage;
             string strValue = null;
-            int intRowCount = 1;
             int intStartPos;
             int intEndPos;
             int intColCount = 0;
@@ -143,7 +142,6 @@ namespace Policies_UpdationModule
                                 intColCount++;
                             else
                                 intColCount = 0;
-                            intRowCount++;
                         }
                     }
                     else
@@ -162,9 +160,7 @@ namespace Policies_UpdationModule
 
         private void finalinsertion(Form frm, DataGridView dgt, ListBox lst)
         {
-            int dtcount = CnSettings.dt.Rows.Count;
             DataSet ds = new DataSet();
-            int totalpolicies = 0;
             int rowno = 0;
             cmfn.gridbindmethod(dgt,CnSettings.dt,false);
             foreach (DataRow dr in CnSettings.dt.Rows)
@@ -184,16 +180,13 @@ namespace Policies_UpdationModule
                         queryobj.DFourth("DOB_R=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
                         queryobj.DFourth("DOB_A=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "CLIENT", "DOB_A Is Null and FAMILYCODE='" + SqlText(ds.Tables[0].Rows[0][0].ToString().Trim()) + "' and PERSCODE='" + SqlText(ds.Tables[0].Rows[0][1].ToString().Trim()) + "'");
                     }
-                    totalpolicies++;
                     dgt.Rows[rowno - 1].DefaultCellStyle.ForeColor = Color.Red;
                 }
             }
         }
         private void finalinsertionCLIA(Form frm, DataGridView dgt, ListBox lst)
         {
-            int dtcount = CnSettings.dt.Rows.Count;
             DataSet ds = new DataSet();
-            int totalpolicies = 0;
             int rowno = 0;
             cmfn.gridbindmethod(dgt, CnSettings.dt, false);
             foreach (DataRow dr in CnSettings.dt.Rows)
@@ -203,7 +196,6 @@ namespace Policies_UpdationModule
                 if (ds != null && ds.Tables[0].Rows.Count > 0)
                 {
                     queryobj.DFourth("DOB=#" + SqlDate(GetMonthDayYear(dr["DOB"].ToString().Trim())) + "#", "POLICIES", "POLICY_NO='" + SqlText(dr["POLICY-NO"].ToString().Trim()) + "'");
-                    totalpolicies++;
                     dgt.Rows[rowno - 1].DefaultCellStyle.ForeColor = Color.Red;
                 }
             }
@@ -214,7 +206,6 @@ namespace Policies_UpdationModule
             int indexloc;
             int indextable;
             string renewwebpage;
-            MethodInvoker method = null;
             switch (CnSettings.returnvalue[1])
             {
                 case "NB":
@@ -294,7 +285,7 @@ namespace Policies_UpdationModule
                             }
                         }
                     }
-                    catch (Exception ex) 
+                    catch (Exception)
                     {
 
                     }
@@ -330,7 +321,7 @@ namespace Policies_UpdationModule
                             }
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
 
                     }
@@ -343,7 +334,7 @@ namespace Policies_UpdationModule
                     indextable = renewwebpage.IndexOf("</table>");
                     renewwebpage = renewwebpage.Substring(0, indextable);
                     renewwebpage = renewwebpage.Replace("&nbsp;", "");
-                    lst.BeginInvoke(method = delegate
+                    lst.BeginInvoke((MethodInvoker)delegate
                     {
                         lst.Items.Add(Convert.ToString(CnSettings.dt1.Rows.Count) + " Data retrieved From Policy Calendar");
                     });
@@ -455,7 +446,7 @@ namespace Policies_UpdationModule
                       renewwebpage = renewwebpage.Replace("&nbsp;", "");
                       CnSettings.dt1 = AddDataToDataTableForPolicyCalendar(CnSettings.dt1, renewwebpage, frm, lst);
                   }
-                  catch (Exception ex)
+                  catch (Exception)
                   {
 
                   }
@@ -481,9 +472,7 @@ namespace Policies_UpdationModule
         public DataTable AddDataToDataTableForPolicyCalendar(DataTable dt1, string results, Form frm, ListBox lst)
         {
             string webpage;
-            int rowno = 1;
             string strValue = null;
-            int intRowCount = 1;
             int intStartPos;
             int intEndPos;
             int intColCount = 0;
@@ -494,7 +483,6 @@ namespace Policies_UpdationModule
                 totaldata1 = dt1.Rows.Count;
                 object rmndate1;
 
-                int j = dt1.Rows.Count - 1;
                 DataRow newrow = null;
                 DataRow UNIVERSALROW = null;
 
@@ -635,7 +623,6 @@ namespace Policies_UpdationModule
                                 intColCount++;
                             else
                                 intColCount = 0;
-                            intRowCount++;
                          }
                         }
                 else
@@ -659,7 +646,6 @@ namespace Policies_UpdationModule
         {
             string webpage;
             string strValue = null;
-            int intRowCount = 1;
             int intStartPos;
             int intEndPos;
             int intColCount = 0;
@@ -734,7 +720,6 @@ namespace Policies_UpdationModule
                                 intColCount++;
                             else
                                 intColCount = 0;
-                            intRowCount++;
                         }
                     }
                     else
@@ -753,16 +738,13 @@ namespace Policies_UpdationModule
         #endregion
         public DataTable AddDataToDataTableForlapsedpolicy(DataTable dt2, string results, Form frm, ListBox lst)
         {
-            int rowno = 1;
             try
             {
                 totaldata1 = dt2.Rows.Count;
                 string webpage;
                 string strValue = null;
-                int intRowCount = 1;
                 int intStartPos, intEndPos;
                 int intColCount = 0;
-                int j = dt2.Rows.Count - 1;
                 DataRow newrow = null;
                 StringReader colreader = new StringReader(results);
                 do
@@ -829,7 +811,6 @@ namespace Policies_UpdationModule
                                 intColCount++;
                             else
                                 intColCount = 0;
-                            intRowCount++;
                         }
                     }
                     else
@@ -848,7 +829,6 @@ namespace Policies_UpdationModule
         {
             string webpage;
             string strValue = null;
-            int intRowCount = 1;
             int intStartPos;
             int intEndPos;
             int intColCount = 0;
@@ -918,7 +898,6 @@ namespace Policies_UpdationModule
                                 intColCount++;
                             else
                                 intColCount = 0;
-                            intRowCount++;
                         }
                     }
                     else
