@@ -201,7 +201,7 @@ namespace Policies_UpdationModule
             }
         }
         #region Calendar for Grid
-        public void AddDataToDataTableC(string pSearchArr, string pCalendar, string plapsed, Form frm, DataGridView dgt, ListBox lst)
+        public void AddDataToDataTableC(string pSearch, string pCalendar, string plapsed, Form frm, DataGridView dgt, ListBox lst)
         {
             int indexloc;
             int indextable;
@@ -216,14 +216,14 @@ namespace Policies_UpdationModule
                 case "OTHAG":
                     try
                     {
-                        if (pSearchArr != null)
+                        if (pSearch != null)
                         {
-                            if (pSearchArr == "")
+                            if (pSearch == "")
                             {
                                 return;
                             }
                             
-                            renewwebpage = pSearchArr;
+                            renewwebpage = pSearch;
                             indexloc = renewwebpage.IndexOf("<tr class=\"tableHeadingBG\">");
                             renewwebpage = renewwebpage.Substring(indexloc, renewwebpage.Length - indexloc);
                             indextable = renewwebpage.IndexOf("</table>");
@@ -345,7 +345,7 @@ namespace Policies_UpdationModule
         }
         #endregion
 
-        public void AddDataToDataTable(string pSearchArr, string pCalendar, string plapsed, Form frm, DataGridView dgt, ListBox lst)
+        public void AddDataToDataTable(string pSearch, string pCalendar, string plapsed, Form frm, DataGridView dgt, ListBox lst)
         {
             int indexloc;
             int indextable;
@@ -357,9 +357,9 @@ namespace Policies_UpdationModule
                 case "CLIANBS":
                 case "DONB":
                 case "CLIANB":
-                    if (pSearchArr != null)
+                    if (pSearch != null)
                     {
-                        if (pSearchArr == "")
+                        if (pSearch == "")
                         {
                             return;
                         }
@@ -409,11 +409,11 @@ namespace Policies_UpdationModule
                 default:
                         return;
             }
-          if (pSearchArr != null)
+          if (pSearch != null)
               {
                   try
                   {
-                      renewwebpage = pSearchArr;
+                      renewwebpage = pSearch;
                       indexloc = renewwebpage.IndexOf("<tr class=\"tableHeadingBG\">");
                       renewwebpage = renewwebpage.Substring(indexloc, renewwebpage.Length - indexloc);
                       indextable = renewwebpage.IndexOf("</table>");
