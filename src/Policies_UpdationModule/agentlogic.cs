@@ -59,7 +59,7 @@ namespace Policies_UpdationModule
             int indextable;
             string renewwebpage = null;
 
-            if ((agentstr) != null)
+            if (agentstr != null)
             {
                 renewwebpage = agentstr;
                 indexloc = renewwebpage.IndexOf("<tr class=\"tableHeadingBG\">");
@@ -80,7 +80,7 @@ namespace Policies_UpdationModule
             int indextable;
             string renewwebpage = null;
 
-            if ((agentstr) != null)
+            if (agentstr != null)
             {
                 renewwebpage = agentstr;
                 indexloc = renewwebpage.IndexOf("<tr class=\"tableHeadingBG\">");
@@ -267,7 +267,7 @@ namespace Policies_UpdationModule
                             renewwebpage = renewwebpage.Replace("&nbsp;", "");
                             CnSettings.dt1 = AddDataToDataTableForPolicyCalendar(CnSettings.dt1, renewwebpage, frm, lst);
                             cmfn.gridbindmethod(dgt, CnSettings.dt1,false);
-                            cmfn.SetTextforlist(lst, Convert.ToString(dgt.Rows.Count - 1) + " Record Insert Into Grid");
+                            cmfn.SetTextforlist(lst, (dgt.Rows.Count - 1) + " Record Insert Into Grid");
                             if (polistr != null)
                             {
                                 arrRed = polistr.Split(',');
@@ -308,7 +308,7 @@ namespace Policies_UpdationModule
                         if (CnSettings.dt1.Rows.Count == 0)
                             polistr = "";
                         CnSettings.dt1 = AddDataToDataTableForPolicyCalendar(CnSettings.dt1, renewwebpage, frm, lst);
-                        cmfn.SetTextforlist(lst, Convert.ToString(CnSettings.dt1.Rows.Count) + " Data retrieved From Policy Calendar");
+                        cmfn.SetTextforlist(lst, CnSettings.dt1.Rows.Count + " Data retrieved From Policy Calendar");
                         cmfn.gridbindmethod(dgt, CnSettings.dt1,false);
                         if (polistr != null)
                         {
@@ -336,7 +336,7 @@ namespace Policies_UpdationModule
                     renewwebpage = renewwebpage.Replace("&nbsp;", "");
                     lst.BeginInvoke((MethodInvoker)delegate
                     {
-                        lst.Items.Add(Convert.ToString(CnSettings.dt1.Rows.Count) + " Data retrieved From Policy Calendar");
+                        lst.Items.Add(CnSettings.dt1.Rows.Count + " Data retrieved From Policy Calendar");
                     });
                     CnSettings.dt2 = AddDataToDataTableForlapsedpolicy(CnSettings.dt2, renewwebpage, frm, lst);
                 }
@@ -383,8 +383,8 @@ namespace Policies_UpdationModule
                                 renewwebpage = renewwebpage.Replace("&nbsp;", "");
                                 CnSettings.dt1 = AddDataToDataTableForPolicyCalendar(CnSettings.dt1, renewwebpage, frm, lst);
                                 cmfn.gridbindmethod(dgt, CnSettings.dt1,false);
-                                cmfn.SetTextforcontrols(frm, Convert.ToString(dgt.Rows.Count - 1) + "  Record Insert Into Grid");
-                                cmfn.SetTextforlist(lst, Convert.ToString(dgt.Rows.Count - 1) + " Record Insert Into Grid");
+                                cmfn.SetTextforcontrols(frm, (dgt.Rows.Count - 1) + "  Record Insert Into Grid");
+                                cmfn.SetTextforlist(lst, (dgt.Rows.Count - 1) + " Record Insert Into Grid");
                               
                                 if (polistr != null)
                                 {
@@ -599,7 +599,7 @@ namespace Policies_UpdationModule
                                                 {
                                                  queryobj.DFourth("NEXTPREM=#" + SqlDate(queryobj.GetMonthDayYear( newrow["fupdate"].ToString())) + "#", "POLICIES", "POLICY_NO='" + SqlText(newrow["POLICY-NO"]) + "'");
                                                     queryobj.insert("NBFUP", "POLICY_NO,[DATE],NBFUP", (object.ReferenceEquals(newrow["POLICY-NO"], System.DBNull.Value) ? "NULL" : "'" + SqlText(newrow["POLICY-NO"]) + "'") + ",'" + System.DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) + "'" + ",'" + "FUP" + "'");
-                                                    polistr = polistr + "," + Convert.ToString(dt1.Rows.Count - 1);
+                                                    polistr = polistr + "," + (dt1.Rows.Count - 1);
                                                 }
                                             }
                                         }
@@ -608,7 +608,7 @@ namespace Policies_UpdationModule
                                             rmndate1 = queryobj.DFirst("POLICY_NO", "POLICIES", "POLICY_NO='" + SqlText(newrow["POLICY-NO"]) + "'");
                                             if (rmndate1 == null)
                                             {
-                                                polistr = polistr + "," + Convert.ToString(dt1.Rows.Count - 1);
+                                                polistr = polistr + "," + (dt1.Rows.Count - 1);
                                             }}
                                     }
                                     catch (Exception ex)
@@ -712,7 +712,7 @@ namespace Policies_UpdationModule
                                     dt.Rows.Add(newrow);
                                     Universal.Rows.Add(UNIVERSALROW);
                                     if (queryobj.DFirst("Policy_No", "Policies", "Policy_No='" + SqlText(newrow["POLICY-NO"]) + "'") == null)
-                                        polistr = polistr + "," + Convert.ToString(dt.Rows.Count - 1);
+                                        polistr = polistr + "," + (dt.Rows.Count - 1);
 
                                     break;
                             }
