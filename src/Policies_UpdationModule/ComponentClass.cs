@@ -12,10 +12,9 @@ namespace Policies_UpdationModule
             string path = Application.StartupPath + "\\PolicyImage";
             if (!System.IO.File.Exists(DLL))
             {
-                string destfile = Application.StartupPath + "\\Newtonsoft.Json.dll";
                 System.Net.WebClient webClient = new System.Net.WebClient();
                 webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
-                webClient.DownloadFileAsync(new Uri("https://downloads.example/update/support/Newtonsoft.Json.dll"), destfile);
+                webClient.DownloadFileAsync(new Uri("https://downloads.example/update/support/Newtonsoft.Json.dll"), DLL);
             }
             if (!System.IO.Directory.Exists(path))
             {
